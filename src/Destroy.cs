@@ -1,0 +1,11 @@
+/*
+ * Removes the attached game object once lifetime seconds have passed after Awake.
+ */
+using UnityEngine;
+
+public class Destroy : MonoBehaviour {
+    public float lifetime = 2.0f;
+    void Awake() {
+        Destroy(gameObject, lifetime);
+    }
+}

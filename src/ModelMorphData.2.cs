@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+using System.Xml.Serialization;
+
+/// <summary>
+/// 骨骼形变相关数据
+/// </summary>
+[Serializable]
+public class ModelMorphData
+{
+    public int ID;
+    public int Gender;
+    public string Name;
+    public int Morph;
+    public int Bone;
+}
