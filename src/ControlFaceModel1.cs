@@ -156,7 +156,7 @@ public class ControlFaceModel1 : Singleton<ControlFaceModel1>
     private float initYaw;
 
     // 获取Yaw值
-    public float GetYaw(float curValue,float offsetAngle)
+    public float GetYaw(float curValue,float offsetAngle = 0)
     {
 		curValue = curValue * angle+offsetAngle;
         if (boolYaw == true)
@@ -175,7 +175,7 @@ public class ControlFaceModel1 : Singleton<ControlFaceModel1>
     private float lastpitcth;
 
     // 获取Pitch值
-    public float GetPitch(float curValue, float offsetAngle)
+    public float GetPitch(float curValue, float offsetAngle = 0)
     {
 		curValue = curValue*angle+offsetAngle;
         if (boolPitch == true)

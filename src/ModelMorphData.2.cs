@@ -5,10 +5,8 @@ using System.Xml.Serialization;
 /// <summary>
 /// 骨骼形变相关数据
 /// </summary>
-[Serializable]
-public class ModelMorphData
+public partial class ModelMorphData
 {
-    public int ID;
     public int Gender;
     public string Name;
     public int Morph;

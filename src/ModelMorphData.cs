@@ -13,7 +13,7 @@ using UnityEngine;
 /// field breaks matching with stored data.
 /// </summary>
 [Serializable]
-public class ModelMorphData
+public partial class ModelMorphData
 {
     public int ID;	//	自增
     /// <summary>
