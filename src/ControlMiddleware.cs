@@ -116,7 +116,7 @@ public class ControlMiddleware : SingletonWithMonBehaviour<ControlMiddleware> {
 			Singleton<ControlFaceModel1>.Instance.isHaveFace = true;
 
 		//平台参数计算-----如果有面部   则去算面部数据
-		if (fdb.points != null && fdb.points.Length > 1) {
+		if (fdb.points != null && fdb.points.Length > 1 && Singleton<ControlFaceModel1>.Instance.isHaveFace) {
 			
 			nullFaceTime = Time.time;
 
@@ -132,13 +132,13 @@ public class ControlMiddleware : SingletonWithMonBehaviour<ControlMiddleware> {
 					fdb.points [i * 2 + 1] * 750 / SuanfaManager.Instance.imageWH.y );
 			}
 
+			//#面部-2 (数据中心处理)
+			Singleton<ControlFaceModel1>.Instance.UpdatePositions (positions, positions);
+
 			//面部第一次出现 
 			if (lastFaceCount == 0 && arcsoftP[205] > 0) {
 				Singleton<ControlFaceModel1>.Instance.InitData ();			//刚检测到的时候矫正一下
 			}
-
-			//#面部-2 (数据中心处理)
-			Singleton<ControlFaceModel1>.Instance.UpdatePositions (positions, positions);
 			Singleton<ControlFaceModel1>.Instance.CorrectFace ();		//矫正仅对平台参数起作用
 
 

@@ -100,6 +100,10 @@ public class HONGRUAN_RECEIVER : SingletonWithMonBehaviour<HONGRUAN_RECEIVER>
         {
             Debug.Log("异常：" + e.Message);
         }
+        if (ControlMiddleware.Instance != null)
+        {
+            ControlMiddleware.Instance.ControlShetou(tongueModel);
+        }
     }
     // 眨眼数据
     public void ReceiverEyeOpenData(string json)
@@ -160,12 +164,15 @@ public class HONGRUAN_RECEIVER : SingletonWithMonBehaviour<HONGRUAN_RECEIVER>
 
     public void getTongue()
     {
+        HongRuanUnityAPI.GetTongue();
     }
     public void getEyeOpen()
     {
+        HongRuanUnityAPI.GetEyeopenData();
     }
     public void getEyeBall()
     {
+        HongRuanUnityAPI.GetEyeballData();
     }
 	// stop InvokeRepeating
 	public void StopInvoke()

@@ -21,7 +21,7 @@ public class PGC_MAIN : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-
+		SuanfaManager.Instance.init();
 	}
 	
 	// Update is called once per frame

@@ -106,6 +106,7 @@ public class SuanfaManager : SingletonWithMonBehaviour<SuanfaManager> {
 
         try
         {
+            HongRuanUnityAPI._setImage(staticTools.Color32ArrayToByteArray(CameraManager.Instance.webTex.GetPixels32()), CameraManager.Instance.webTex.width, CameraManager.Instance.webTex.height);
             fpsCount++;
         }
         catch
