@@ -13,6 +13,7 @@ public class AvatarControler : MonoBehaviour {
 	void Update () {
 		if (characterFace != null) {
 			characterFace.ControlFace (Singleton<DataCenter>.Instance.pubControlDatasBean);
+			characterFace.ControlShetou (Singleton<DataCenter>.Instance.pubControlDatasBean);
 		}
 	}
 }

@@ -12,6 +12,7 @@ public class UICharacterScrollView : MonoBehaviour {
 	string path;
 	void Start () {
 		path = Application.dataPath + "!/assets/avatarImage/";
+		StartCoroutine(LoadCharacterImage());
 	}
 	
 	IEnumerator LoadCharacterImage(){

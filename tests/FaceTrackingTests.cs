@@ -14,31 +14,31 @@ public class FaceTrackingTests : SceneTest
     {
         BuildScene(replay: Recording.Example);
 
-        RunTo(40);
+        RunTo(100);
         Assert.False(Singleton<ControlFaceModel1>.Instance.isHaveFace);
         Assert.Equal(0, Bean.mouse_size);
-        RunTo(42);
+        RunTo(102);
         Assert.True(Singleton<ControlFaceModel1>.Instance.isHaveFace);
         Assert.Equal(0, Bean.mouse_size);
-        RunTo(48);
-        Assert.True(Bean.mouse_size > 50 && Bean.mouseLip_Down > 0, "mouth open");
-        RunTo(58);
-        Assert.True(Bean.mouse_shape > 0, "pout");
-        RunTo(66);
-        Assert.True(Bean.yaw > 35 && Bean.eyeLeft == 20 && Bean.eyeRight == 0, "head turned left");
-        RunTo(74);
-        Assert.True(Bean.yaw < -35 && Bean.eyeRight == 20, "head turned right");
-        RunTo(82);
-        Assert.True(Bean.pitch > 60, "head raised");
-        RunTo(91);
-        Assert.True(Bean.eyeBrowUp_L > 0 && Bean.eyeBrowUp_R > 0, "brows raised");
         RunTo(108);
+        Assert.True(Bean.mouse_size > 50 && Bean.mouseLip_Down > 0, "mouth open");
+        RunTo(118);
+        Assert.True(Bean.mouse_shape > 0, "pout");
+        RunTo(126);
+        Assert.True(Bean.yaw > 35 && Bean.eyeLeft == 20 && Bean.eyeRight == 0, "head turned left");
+        RunTo(134);
+        Assert.True(Bean.yaw < -35 && Bean.eyeRight == 20, "head turned right");
+        RunTo(142);
+        Assert.True(Bean.pitch > 60, "head raised");
+        RunTo(151);
+        Assert.True(Bean.eyeBrowUp_L > 0 && Bean.eyeBrowUp_R > 0, "brows raised");
+        RunTo(168);
         Assert.True(Bean.eyelip_L == 100 && Bean.eyelip_R == 100 && Bean.eyeBrowDown > 0, "eyes closed, brows lowered");
-        RunTo(116);
+        RunTo(176);
         Assert.True(Bean.mouseSmile > 0, "smile");
-        RunTo(124);
+        RunTo(184);
         Assert.True(Bean.mouseGrin_L > 0 && Bean.mouseCrooked_L > 0 && Bean.mouseGrin_R == 0, "grin");
-        RunTo(132);
+        RunTo(192);
         Assert.True(Bean.roll < 0, "head tilted");
     }
 }

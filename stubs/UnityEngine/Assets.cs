@@ -30,7 +30,8 @@ namespace UnityEngine
 
         internal static JsonSerializer Serializer => JsonSerializer.Create(new JsonSerializerSettings { Converters = { new FromNameConverter() } });
 
-        // In the stand-in formats an engine asset (font, material, animator parameter) is written by its name.
+        // In the stand-in formats an engine asset (font, material, animator parameter) is written by its
+        // name. A bundle's material brings its own copy of its shader, not the one Shader.Find gives.
         class FromNameConverter : JsonConverter
         {
             public override bool CanConvert(Type t) => t == typeof(Font) || t == typeof(Material) || t == typeof(AnimatorControllerParameter);
@@ -39,7 +40,7 @@ namespace UnityEngine
                 string n = (string)reader.Value;
                 if (n == null) return null;
                 if (t == typeof(Font)) return new Font { name = n };
-                if (t == typeof(Material)) return new Material(Shader.Find(n));
+                if (t == typeof(Material)) return new Material(new Shader { name = n });
                 return new AnimatorControllerParameter { name = n };
             }
             public override void WriteJson(JsonWriter w, object v, JsonSerializer s) => throw new NotSupportedException();
