@@ -8,6 +8,7 @@ public class PGC_MAIN : MonoBehaviour {
 
 	public static PGC_MAIN    Instance;
 	void Awake(){
+		PeldaLin.Localization.Instance.Init();
 		Instance = this;
 
         //显示面部图像线条
