@@ -18,6 +18,7 @@ namespace UnityEngine
     public static class Player
     {
         internal static readonly List<GameObject> scene = new List<GameObject>();
+        internal static readonly List<GameObject> prefabs = new List<GameObject>();
         internal static bool buildingAsset;
         internal static readonly List<(Object obj, float due)> pendingDestroys = new List<(Object, float)>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
@@ -62,6 +63,8 @@ namespace UnityEngine
             Init();
             foreach (var g in scene.ToList()) DestroyNow(g);
             scene.Clear();
+            prefabs.Clear();
+            Network.Disconnect();
             pendingDestroys.Clear();
             invokes.Clear();
             coroutines.Clear();
@@ -77,6 +80,7 @@ namespace UnityEngine
         public static GameObject Prefab(GameObject go)
         {
             foreach (var g in go.Descendants(true)) { g.isAsset = true; scene.Remove(g); }
+            prefabs.Add(go);
             return go;
         }
 
