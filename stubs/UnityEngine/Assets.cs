@@ -56,7 +56,6 @@ namespace UnityEngine
     {
         readonly byte[] bytes;
         public string error { get; }
-        public bool isDone => true;
 
         public WWW(string url)
         {
@@ -256,7 +255,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Material(Shader shader) { this.shader = shader; }
+        internal Material(Shader shader) { this.shader = shader; }
         public Shader shader { get; set; }
     }
 

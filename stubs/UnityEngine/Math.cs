@@ -21,8 +21,6 @@ namespace UnityEngine
         }
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public override string ToString() => $"({x:F1}, {y:F1})";
     }
 
@@ -37,10 +35,9 @@ namespace UnityEngine
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this * (1 / m) : zero; } }
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+        internal static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
@@ -57,7 +54,7 @@ namespace UnityEngine
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        internal static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             axis = axis.normalized;
             double h = angle * Math.PI / 360;
@@ -66,7 +63,7 @@ namespace UnityEngine
         }
 
         // Unity's order: Z first, then X, then Y.
-        public static Quaternion Euler(Vector3 e) =>
+        internal static Quaternion Euler(Vector3 e) =>
             AngleAxis(e.y, new Vector3(0, 1, 0)) * AngleAxis(e.x, new Vector3(1, 0, 0)) * AngleAxis(e.z, new Vector3(0, 0, 1));
 
         public Vector3 eulerAngles
@@ -96,7 +93,7 @@ namespace UnityEngine
 
         static float Wrap(float a) { a %= 360; if (a < 0) a += 360; return Math.Abs(a - 360) < 1e-3f || Math.Abs(a) < 1e-3f ? 0 : a; }
 
-        public Quaternion inverse => new Quaternion(-x, -y, -z, w);
+        internal Quaternion inverse => new Quaternion(-x, -y, -z, w);
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -121,7 +118,7 @@ namespace UnityEngine
         public static float Exp(float f) => (float)Math.Exp(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Max(float a, float b) => Math.Max(a, b);
-        public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
+        internal static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0, 1);
     }
 

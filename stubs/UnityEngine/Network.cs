@@ -16,7 +16,7 @@ namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Method)] public class RPC : Attribute { }
 
-    public enum RPCMode { Server = 0, Others = 1, All = 2 }
+    public enum RPCMode { Others = 1 }
     public enum NetworkPeerType { Disconnected = 0, Server = 1, Client = 2, Connecting = 3 }
     public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15, CreateSocketOrThreadFailure = -1 }
 

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
+        internal Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
         public RenderTexture targetTexture;
 
         public static Camera main => Player.scene.Where(g => g.activeInHierarchy && g.CompareTag("MainCamera"))
