@@ -29,6 +29,16 @@ public class AvatarTests : SceneTest
         Player.RunFrames(3);
     }
 
+    // The avatar shown at frame 100 of Expressions(), in the mouth-open pose.
+    CharacterFaceAnimatorCtl ShowWithExpressions(string abName)
+    {
+        BuildScene(replay: Expressions());
+        Player.RunSeconds(1.2f);
+        Click(abName);
+        Player.RunFrames(100 - 75);
+        return Shown;
+    }
+
     [Fact]
     public void TheListHoldsAButtonWithAnImageForEachCharacter()
     {
@@ -77,13 +87,8 @@ public class AvatarTests : SceneTest
     [Fact]
     public void TheFaceOfABlendShapeAvatarFollowsTheTracker()
     {
-        BuildScene(replay: Expressions());
-        Player.RunSeconds(1.2f);
-        Click("panda_avatar");
-        var panda = Shown;
+        var panda = ShowWithExpressions("panda_avatar");
         var animator = panda.GetComponent<Animator>();
-
-        Player.RunFrames(100 - 75);
         Assert.True(Weight(panda, "Face", "MouthOpen") > 50);
         Assert.True(Weight(panda, "Face", "Smile") > 0 && Weight(panda, "Face", "Grin_L") > 0);
         Assert.True(animator.GetFloat("yaotou") > 30 && animator.GetFloat("diantou") < 0, "head");
@@ -107,12 +112,7 @@ public class AvatarTests : SceneTest
     [Fact]
     public void TheFaceOfAMegaMorphAvatarFollowsTheTracker()
     {
-        BuildScene(replay: Expressions());
-        Player.RunSeconds(1.2f);
-        Click("mei_avatar");
-        var mei = Shown;
-
-        Player.RunFrames(100 - 75);
+        var mei = ShowWithExpressions("mei_avatar");
         Assert.True(Percent(mei, "Head", "MouthOpen") > 50);
         Assert.Equal(20, Percent(mei, "Eyes", "EyesLeft"));
         Assert.True(mei.GetComponent<Animator>().GetFloat("yaotou") > 30);

@@ -154,7 +154,7 @@ namespace UnityEngine
 
         static void Broadcast(string message, object arg = null)
         {
-            foreach (var b in Player.scene.Where(g => g.live).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList())
+            foreach (var b in Player.Behaviours())
                 if (!b.destroyed && b.enabled) Messages.Send(b, message, arg);
         }
 

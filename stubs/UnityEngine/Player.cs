@@ -154,7 +154,7 @@ namespace UnityEngine
             return 0;
         }
 
-        static List<MonoBehaviour> Behaviours() =>
+        internal static List<MonoBehaviour> Behaviours() =>
             scene.Where(g => g.live).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
 
         static bool Runs(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.live;
