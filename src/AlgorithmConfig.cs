@@ -1,5 +1,5 @@
 /*
- * Loads tracking settings from AlgorithmConfig.txt in StreamingAssets into a table keyed by ID,
+ * Loads tracking settings from Resources/table/AlgorithmConfig.txt into a table keyed by ID,
  * parsing each string that ReadTable.Read returns as one JSON object. The first call to GetParam
  * or GetParamAll reads and parses the whole file, and later calls only look up the cached table. A
  * missing ID logs an error and returns null; a repeated ID keeps the first row and logs the
@@ -30,7 +30,7 @@ public class AlgorithmConfigDictionary : Singleton<AlgorithmConfigDictionary>
     {
         if (!isInit)
         {
-            Singleton<AlgorithmConfigDictionary>.Instance.InitDictionary(ReadTable.Read(string.Format(Application.streamingAssetsPath + "\\" +"table" + "\\" + "AlgorithmConfig.txt")));
+            Singleton<AlgorithmConfigDictionary>.Instance.InitDictionary(ReadTable.Read("table/AlgorithmConfig"));
             isInit = true;
         }
         return Singleton<AlgorithmConfigDictionary>.Instance._GetParam(key);
@@ -88,7 +88,7 @@ public class AlgorithmConfigDictionary : Singleton<AlgorithmConfigDictionary>
     {
         if (!isInit)
         {
-            Singleton<AlgorithmConfigDictionary>.Instance.InitDictionary(ReadTable.Read(string.Format(Application.streamingAssetsPath + "\\" + "table" + "\\" + "AlgorithmConfig.txt")));
+            Singleton<AlgorithmConfigDictionary>.Instance.InitDictionary(ReadTable.Read("table/AlgorithmConfig"));
             isInit = true;
         }
         return Singleton<AlgorithmConfigDictionary>.Instance._GetParamAll();

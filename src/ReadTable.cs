@@ -10,7 +10,7 @@ public class ReadTable
     private static Dictionary<string, int> bz = default;
     public static string[] Get(string content)
     {
-        string[] lines = content.Split("\n"[0]);
+        string[] lines = content.Replace("\r", "").TrimEnd("\n"[0]).Split("\n"[0]);
         string[] types = lines[1].Split("\t"[0]);
         string[] names = lines[2].Split("\t"[0]);
 
@@ -31,20 +31,20 @@ public class ReadTable
         Debug.Log("  ===000 Read path: " + path);
         UnityEngine.TextAsset readFile = (UnityEngine.TextAsset)UnityEngine.Resources.Load(path);
 
-        string[] lines = readFile.text.Split("\n"[0]);
+        string[] lines = readFile.text.Replace("\r", "").TrimEnd("\n"[0]).Split("\n"[0]);
         Debug.Log("  === readText[1]: " + lines[1]);
         string[] types = lines[1].Split("\t"[0]);
         Debug.Log("  === readText[2]: " + lines[2]);
         string[] names = lines[2].Split("\t"[0]);
         Debug.Log("  === 00000: ");
         string[] Jsons = new string[lines.Length - 3];
-        Debug.Log("  === Jsons[1]: " + Jsons[1]);
+        Debug.Log("  === Jsons: " + Jsons.Length);
         for (int i = 3; i < lines.Length; i++)
         {
             string[] values = lines[i].Split("\t"[0]);
             Jsons[i - 3] = ReadTable.AppendJson(types, names, values);
         }
-        Debug.Log("  === Read Jsons: "+Jsons[0]);
+        Debug.Log("  === Read Jsons: "+Jsons.Length);
         return Jsons;
     }
 

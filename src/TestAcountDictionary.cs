@@ -21,7 +21,7 @@ public class TestAcountDictionary : Singleton<TestAcountDictionary>
     {
         if (!isInit)
         {
-            Singleton<TestAcountDictionary>.Instance.InitDictionary(ReadTable.Read(string.Format(Application.streamingAssetsPath + "\\table\\TestAcount.txt")));
+            Singleton<TestAcountDictionary>.Instance.InitDictionary(ReadTable.Read("table/TestAcount"));
             isInit = true;
         }
         return Singleton<TestAcountDictionary>.Instance._GetParam(key);
@@ -71,7 +71,7 @@ public class TestAcountDictionary : Singleton<TestAcountDictionary>
     {
         if (!isInit)
         {
-            Singleton<TestAcountDictionary>.Instance.InitDictionary(ReadTable.Read(string.Format(Application.streamingAssetsPath + "\\table\\TestAcount.txt")));
+            Singleton<TestAcountDictionary>.Instance.InitDictionary(ReadTable.Read("table/TestAcount"));
             isInit = true;
         }
 

@@ -4,16 +4,20 @@ using Xunit;
 public class StartTests : SceneTest
 {
     [Fact]
-    public void ReadTableGetTurnsRowsIntoJson()
+    public void ReadTableTurnsRowsIntoJson()
     {
-        // CRLF line ends make the last column's type "string\r"; no line end after the last row.
-        string table = "desc\tdesc\tdesc\r\nint\tfloat\tstring\r\nID\tscale\tabName\r\n1\t1.5\tpanda\r\n2\t0.8\tbear";
+        // CRLF line ends, an int last column and a line end after the last row.
+        string table = "desc\tdesc\tdesc\r\nstring\tfloat\tint\r\nabName\tscale\tID\r\npanda\t1.5\t1\r\nbear\t0.8\t2\r\n";
 
         string[] rows = ReadTable.Get(table);
 
-        Assert.Equal(new[] { "{\"ID\":1,\"scale\":1.5,\"abName\":\"panda\"}", "{\"ID\":2,\"scale\":0.8,\"abName\":\"bear\"}" }, rows);
+        Assert.Equal(new[] { "{\"abName\":\"panda\",\"scale\":1.5,\"ID\":1}", "{\"abName\":\"bear\",\"scale\":0.8,\"ID\":2}" }, rows);
         var info = JsonUtility.FromJson<CharacterAssetInfo>(rows[0]);
         Assert.Equal((1, 1.5f, "panda"), (info.ID, info.scale, info.abName));
+
+        string oneRow = System.IO.Path.GetTempFileName();
+        System.IO.File.WriteAllText(oneRow, "desc\tdesc\nint\tstring\nID\ttestAcount\n7\ttester07\n");
+        Assert.Equal(new[] { "{\"ID\":7,\"testAcount\":\"tester07\"}" }, ReadTable.Read(oneRow));
     }
 
     [Fact]
