@@ -285,7 +285,7 @@ public class CharacterFaceAnimatorCtl : SingletonWithMonBehaviour<CharacterFaceA
         mouseHalfCtl_Down = new ControlFace(mouseHalfCtlType, GetIndex(mouseHalfIndex_Down, mouseHalfCtlType), null);
         //嘴巴为 o 型
         mouseOpenCtl = new ControlFace(mouseOpenCtlType, GetIndex(mouseOpenIndex, mouseOpenCtlType), null);
-        mouseShapeTypeCtl = new ControlFace(mouseOpenCtlType, GetIndex(mouseShapeIndex, mouseOpenCtlType), null);
+        mouseShapeTypeCtl = new ControlFace(mouseShapeCtlType, GetIndex(mouseShapeIndex, mouseShapeCtlType), null);
 
         mouseSmileCtl = new ControlFace(mouseSmileCtlType, GetIndex(mouseSmileIndex, mouseSmileCtlType), null);
         mouseSmileCtl_L = new ControlFace(mouseSmileCtlType, GetIndex(mouseSmileIndex_L, mouseSmileCtlType), null);

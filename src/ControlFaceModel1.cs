@@ -213,7 +213,7 @@ public class ControlFaceModel1 : Singleton<ControlFaceModel1>
 	// 无表情时重新设定表情基准值
 	public void CorrectFace()
 	{
-		if(yaw < 3 && roll < 3 && pitcth < 3 && resultMouseOpenDis < 3)
+		if(Mathf.Abs(yaw) < 3 && Mathf.Abs(roll) < 3 && Mathf.Abs(pitcth) < 3 && resultMouseOpenDis < 3)
 		{
 			initMouseOpenSize = GetMouseOpenDictance();
 			initMosuePoutSize = GetMousePoutDistance();
@@ -479,6 +479,7 @@ public class ControlFaceModel1 : Singleton<ControlFaceModel1>
 		{
 			browDown = (browDown - 10.0f) / 10.0f * 100.0f;
 		}
+		else browDown = 0;
 		
 		if(browDown > 100) browDown = 100;
 		return browDown;

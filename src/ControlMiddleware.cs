@@ -129,7 +129,7 @@ public class ControlMiddleware : SingletonWithMonBehaviour<ControlMiddleware> {
 			//#算法坐标的，还原到屏幕，还有转Y
 			for (int i = 0; i < positions.Length; i++) {
 				positions [i] = new Vector2 (fdb.points [i * 2] * 750 / SuanfaManager.Instance.imageWH.x,
-					fdb.points [i * 2 + 1] * 750 / SuanfaManager.Instance.imageWH.y );
+					fdb.points [i * 2 + 1] * 1000 / SuanfaManager.Instance.imageWH.y );
 			}
 
 			//#面部-2 (数据中心处理)
@@ -158,14 +158,18 @@ public class ControlMiddleware : SingletonWithMonBehaviour<ControlMiddleware> {
 					dataBean.mouseGrin_L = -grin;
 					dataBean.mouseCrooked_L = -grin * 0.5f;
 					dataBean.mouseGrin_R = 0;
+					dataBean.mouseCrooked_R = 0;
 				} else { 		//右
 					dataBean.mouseGrin_L = 0;
+					dataBean.mouseCrooked_L = 0;
 					dataBean.mouseGrin_R = grin;
 					dataBean.mouseCrooked_R = grin * 0.5f;
 				}
 			} else {
 				dataBean.mouseGrin_L = 0;
 				dataBean.mouseGrin_R = 0;
+				dataBean.mouseCrooked_L = 0;
+				dataBean.mouseCrooked_R = 0;
 			}
 		
 			//笑容

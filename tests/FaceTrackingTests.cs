@@ -31,7 +31,7 @@ public class FaceTrackingTests : SceneTest
         RunTo(142);
         Assert.True(Bean.pitch > 60, "head raised");
         RunTo(151);
-        Assert.True(Bean.eyeBrowUp_L > 0 && Bean.eyeBrowUp_R > 0, "brows raised");
+        Assert.True(Bean.eyeBrowUp_L > 0 && Bean.eyeBrowUp_R > 0 && Bean.eyeBrowDown == 0, "brows raised");
         RunTo(168);
         Assert.True(Bean.eyelip_L == 100 && Bean.eyelip_R == 100 && Bean.eyeBrowDown > 0, "eyes closed, brows lowered");
         RunTo(176);
@@ -39,7 +39,7 @@ public class FaceTrackingTests : SceneTest
         RunTo(184);
         Assert.True(Bean.mouseGrin_L > 0 && Bean.mouseCrooked_L > 0 && Bean.mouseGrin_R == 0, "grin");
         RunTo(192);
-        Assert.True(Bean.roll < 0, "head tilted");
+        Assert.True(Bean.roll < 0 && Bean.mouseCrooked_L == 0, "head tilted, the grin over");
     }
 }
 
@@ -206,7 +206,7 @@ public class FaceTrackingRuleTests : SceneTest
         model.GetPitch(0);
         for (int i = 0; i < 6; i++) model.GetMouseOpenSize();
         model.UpdatePositions(open, open);
-        model.GetPitch(2);
+        model.GetPitch(-2);  // a head pitched down (or up) is no neutral face
         model.CorrectFace();
         float first = model.GetMouseOpenSize();
         float[] next = Enumerable.Range(0, 6).Select(_ => model.GetMouseOpenSize()).ToArray();

@@ -66,25 +66,29 @@ public class UtilityTests : SceneTest
     [Fact]
     public void The68PointAlgorithmGivesValuesInRange()
     {
-        float[] Face(float mouthOpen)
+        float[] Face(float mouthOpen, (float x, float y) rightCorner)
         {
             var p = new float[136];
             for (int i = 0; i < 68; i++) { p[2 * i] = 100 + (i % 17) * 10; p[2 * i + 1] = 100 + (i / 17) * 30; }
             foreach (int i in new[] { 65, 66, 67 }) { p[2 * i] = p[2 * (128 - i)]; p[2 * i + 1] = p[2 * (128 - i) + 1] + mouthOpen; }  // inner lips 61-63 over 67-65
+            (p[108], p[109]) = rightCorner;  // point 54, (130, 190) at rest; 48 is at (240, 160), the nose wing 35 at (110, 160)
             return p;
         }
         float[] To3D(float[] p) => Enumerable.Range(0, 68).SelectMany(i => new[] { p[2 * i], p[2 * i + 1], 0f }).ToArray();
         float[] eyelid = Enumerable.Range(0, 18).Select(i => (float)(i % 3 == 1 ? (i / 3 % 3) * 4 : i)).ToArray();
         float[] eyeball = Enumerable.Range(0, 84).Select(i => (float)(i % 7)).ToArray();
-        void Update(float mouthOpen, float yawRadians) =>
-            FaceDataAlgorithm.UpdateData(Face(mouthOpen), To3D(Face(mouthOpen)), eyelid, eyelid, eyeball, eyeball, new[] { 0.01f, yawRadians, 0.01f });
+        void Update(float mouthOpen, float yawRadians, float pitchRadians = 0.01f, float cornerX = 130, float cornerY = 190) =>
+            FaceDataAlgorithm.UpdateData(Face(mouthOpen, (cornerX, cornerY)), To3D(Face(mouthOpen, (cornerX, cornerY))), eyelid, eyelid, eyeball, eyeball, new[] { pitchRadians, yawRadians, 0.01f });
 
         Update(0, 0.01f);
         FaceDataAlgorithm.Init();
         for (int i = 0; i < 5; i++) Update(0, 0.01f);
         Assert.Equal(0, FaceDataAlgorithm.mouseSize);
-        for (int i = 0; i < 5; i++) Update(20, 0.3f);
+        Update(20, 0.3f);
+        float firstYaw = FaceDataAlgorithm.yaw;
+        for (int i = 0; i < 4; i++) Update(20, 0.3f);
 
+        Assert.True(firstYaw > FaceDataAlgorithm.yaw / 3, "the newest angle weighs most in the smoothing");
         Assert.True(FaceDataAlgorithm.mouseSize > 50);
         Assert.True(FaceDataAlgorithm.yaw > 0);
         float[] all = { FaceDataAlgorithm.pitch, FaceDataAlgorithm.yaw, FaceDataAlgorithm.roll, FaceDataAlgorithm.mouseSize, FaceDataAlgorithm.mouseShape,
@@ -92,6 +96,17 @@ public class UtilityTests : SceneTest
             FaceDataAlgorithm.eyeBrowDown, FaceDataAlgorithm.eyeLipL, FaceDataAlgorithm.eyeLipR, FaceDataAlgorithm.eyeBallL, FaceDataAlgorithm.eyeBallR,
             FaceDataAlgorithm.eyeBallUp, FaceDataAlgorithm.eyeBallDown, FaceDataAlgorithm.sniff };
         Assert.All(all, v => Assert.InRange(v, -100, 100));
+
+        // The strongest pout, the corners 14 closer, reads full.
+        for (int i = 0; i < 12; i++) Update(0, 0.01f, cornerX: 144);
+        Assert.True(FaceDataAlgorithm.mouseShape > 90, "pout " + FaceDataAlgorithm.mouseShape);
+
+        // A grin stops counting once the head is pitched below -55.
+        for (int i = 0; i < 12; i++) Update(0, 0.01f, cornerX: 120, cornerY: 185);
+        Assert.True(FaceDataAlgorithm.mouseGrinR > 0, "grin");
+        for (int i = 0; i < 6; i++) Update(0, 0.01f, -0.5f, cornerX: 120, cornerY: 185);
+        Assert.True(FaceDataAlgorithm.pitch < -55);
+        Assert.Equal((0f, 0f), (FaceDataAlgorithm.mouseGrinL, FaceDataAlgorithm.mouseGrinR));
     }
 
     [Fact]

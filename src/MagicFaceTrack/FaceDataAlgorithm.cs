@@ -241,7 +241,7 @@ namespace MagicFaceTrack
 			float[] weights = new float[len];
 			for (int i = 0; i < len; i++)
 			{
-				weights[i] = Mathf.Exp(-i * filterContant * range);
+				weights[i] = Mathf.Exp(-(len - 1 - i) * filterContant * range);
 			}
 
 			// sum of the weights

@@ -96,8 +96,8 @@ namespace MagicFaceTrack
             float leftEyeDis2 = Vector3.Distance(leftEyes6Points3D[4], leftEyes6Points3D[2]);//left 11
             float leftEyeWidthOriginValue = (leftEyeDis1 + leftEyeDis2) / 2; //left eye width
 
-            leftEyelipSpeed = lastLeftEyeLipSize - leftEyeWidthOriginValue;                   // 眼泡速度
-            float leftEyelip_a = lastLeftEyelipSpeed - leftEyelipSpeed;                        // 左眼加速度
+            leftEyelipSpeed = leftEyeWidthOriginValue - lastLeftEyeLipSize;                   // 眼泡速度
+            float leftEyelip_a = leftEyelipSpeed - lastLeftEyelipSpeed;                        // 左眼加速度
             resultLeftEyeLipSize = leftEyeWidthOriginValue + leftEyelipSpeed + leftEyelip_a * 0.25f;
             resultLeftEyeLipSize = WindowFilter(resultLeftEyeLipSize, filterEyeLip_left);
 
@@ -109,8 +109,8 @@ namespace MagicFaceTrack
             float rightEyeDis2 = Vector3.Distance(rightEyes6Points3D[4], rightEyes6Points3D[2]);//right 11
             float rightEyeWidthOriginValue = (rightEyeDis1 + rightEyeDis2) / 2; //right eye width
            
-            rightEyelipSpeed = lastRightEyeLipSize - rightEyeWidthOriginValue;                   // 眼泡速度
-            float rightEyelip_a = lastRightEyelipSpeed - rightEyelipSpeed;                        // 右眼加速度
+            rightEyelipSpeed = rightEyeWidthOriginValue - lastRightEyeLipSize;                   // 眼泡速度
+            float rightEyelip_a = rightEyelipSpeed - lastRightEyelipSpeed;                        // 右眼加速度
             resultRightEyeLipSize = rightEyeWidthOriginValue + rightEyelipSpeed + rightEyelip_a * 0.25f;
             resultRightEyeLipSize = WindowFilter(resultRightEyeLipSize, filterEyeLip_right);
 

@@ -186,9 +186,9 @@ namespace MagicFaceTrack
             {
                 tmpDistance = 0;
             }
-            if (tmpDistance > 12)
+            if (tmpDistance > 8)
             {
-                tmpDistance = 12;
+                tmpDistance = 8;
             }
             tmpDistance = WindowFilter(tmpDistance, history_mousePouts);
 
@@ -252,6 +252,7 @@ namespace MagicFaceTrack
             if (pitch < -55 || resultMousePout > 0)
             {
                 mouseGrinR = 0;
+                resultRightMouseGrin = 0;
                 return;
             }
             float tmpDis = initRightMouseGrinDis - GetMouseRightGrinDistance();
@@ -264,6 +265,8 @@ namespace MagicFaceTrack
             float delta_rightMouseGrinSpeed = lastRightMouseGrinSpeed - rightMouseGrinSpeed;
 
             float tmpGrin = (tmpDis + rightMouseGrinSpeed * 0.1f + delta_rightMouseGrinSpeed * 0.01f) * 20;
+            if (tmpGrin > 100) tmpGrin = 100;
+            else if (tmpGrin < 0) tmpGrin = 0;
             lastRightMouseGrinDis = tmpDis;
             lastRightMouseGrinSpeed = rightMouseGrinSpeed;
             resultRightMouseGrin = tmpGrin;
@@ -277,6 +280,7 @@ namespace MagicFaceTrack
             if (pitch < -55 || resultMousePout > 0)
             {
                 mouseGrinL = 0;
+                resultLeftMouseGrin = 0;
                 return;
             }
 
@@ -291,6 +295,8 @@ namespace MagicFaceTrack
             float delta_leftMouseGrinSpeed = lastLeftMouseGrinSpeed - leftMouseGrinSpeed;
 
             float tmpGrin = (tmpDis + leftMouseGrinSpeed * 0.1f + delta_leftMouseGrinSpeed * 0.01f) * 20;
+            if (tmpGrin > 100) tmpGrin = 100;
+            else if (tmpGrin < 0) tmpGrin = 0;
 
             lastLeftMouseGrinDis = tmpDis;
             lastLeftMouseGrinSpeed = leftMouseGrinSpeed;
