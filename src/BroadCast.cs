@@ -66,7 +66,11 @@ public class BroadCast : MonoBehaviour
         }
         else     //如果是客户端
         {
-            ClientStart cs = gameObject.AddComponent<ClientStart>();
+            ClientStart cs = gameObject.GetComponent<ClientStart>();
+            if (cs == null)
+            {
+                cs = gameObject.AddComponent<ClientStart>();
+            }
             cs.PlayerObject = this.RpcObject;
             StartClient();
         }
@@ -209,7 +213,7 @@ public class BroadCast : MonoBehaviour
                 postStr = GUI.TextArea(new Rect(20, 100, 200, 50), postStr);
                 if (GUI.Button(new Rect(300, 100, 200, 50), "开始"))
                 {
-                    port = int.Parse(postStr);
+                    if (int.TryParse(postStr, out int typedPort)) port = typedPort;
                     StartCast();
                 }
             }
@@ -217,7 +221,7 @@ public class BroadCast : MonoBehaviour
             {
                 if (GUI.Button(new Rect(300, 100, 200, 50), "停止"))
                 {
-                    port = int.Parse(postStr);
+                    if (int.TryParse(postStr, out int typedPort)) port = typedPort;
                     StopClient();
                 }
             }

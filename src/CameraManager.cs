@@ -63,6 +63,11 @@ public class CameraManager : SingletonWithMonBehaviour<CameraManager>
         {
 
             WebCamDevice[] devices = WebCamTexture.devices;
+            if (cameraIndex >= devices.Length)
+            {
+                Debug.LogErrorFormat("No camera at index {0}", cameraIndex);
+                yield break;
+            }
 
             string deviceName = devices[cameraIndex].name;
 
@@ -146,7 +151,7 @@ public class CameraManager : SingletonWithMonBehaviour<CameraManager>
 		// Reset the camera and delete the rendertexture attached to the camera.
 		Camera.main.targetTexture = null;
 		RenderTexture.active =  null; // added to avoid errors 
-		string path = System.IO.Path.Combine(Application.persistentDataPath + System.IO.Path.AltDirectorySeparatorChar, "123_thumb.jpg");
+		string path = System.IO.Path.Combine(Application.persistentDataPath + System.IO.Path.AltDirectorySeparatorChar, "123_thumb.png");
 		Debug.Log(path);
 		System.IO.File.WriteAllBytes(path, bytes);
 		canShot = true;

@@ -11,6 +11,7 @@ public class LoadModelAsset : SingletonWithMonBehaviour<LoadModelAsset>
 	private string lastAbName;
 	public GameObject  loading;
 	private bool  txtLoading = false;
+	private int  txtLoadingCount = 0;
 	Dictionary<string,ReadTxtDelegate> callBackFuncsDic = new Dictionary<string,ReadTxtDelegate>();
 	void Awake(){
         // 创建并添加单件物体
@@ -95,6 +96,9 @@ public class LoadModelAsset : SingletonWithMonBehaviour<LoadModelAsset>
 			if (!string.IsNullOrEmpty (www.error))
 			{
 				Debug.LogErrorFormat ("Error occurs when load: {0}", path);
+				www.Dispose ();
+				loading.SetActive (false);
+				lastAbName = null;
 				yield break;
 			}
 			// 预制体AB包
@@ -115,8 +119,13 @@ public class LoadModelAsset : SingletonWithMonBehaviour<LoadModelAsset>
 			}
 			// 释放AB包的内存
 			assetBundle.Unload (false);
+			www.Dispose ();
 		}
 		loading.SetActive (false);
+		if (gb == null)
+		{
+			yield break;
+		}
 		// 构建一个独特的名称
 		gb.name = string.Format ("{0}-{1}", assetName, gb.GetInstanceID ());
         
@@ -196,6 +205,7 @@ public class LoadModelAsset : SingletonWithMonBehaviour<LoadModelAsset>
 			txtLoading = true;
 			foreach (KeyValuePair<string,ReadTxtDelegate> pair in callBackFuncsDic)
 			{
+				txtLoadingCount++;
 				StartCoroutine (LoadText (pair.Key, pair.Value));
 			}
 		}
@@ -214,12 +224,14 @@ public class LoadModelAsset : SingletonWithMonBehaviour<LoadModelAsset>
 			{
 				callBackFuncsDic.Remove (path);
 			}
-			this.txtLoading = false;
+			if (--txtLoadingCount == 0) this.txtLoading = false;
 		}
 
 		else
 		{
 			Debug.LogError (www.error);
+			callBackFuncsDic.Remove (path);
+			if (--txtLoadingCount == 0) this.txtLoading = false;
 		}
 		www.Dispose ();
 	}

@@ -62,6 +62,14 @@ public class AvatarTests : SceneTest
         BuildScene();
         Player.RunSeconds(1.2f);
 
+        // A bundle that fails to load hides the loading image, and the same click may try again.
+        string bundle = System.IO.Path.Combine(Application.dataPath, "StreamingAssets/avatarAB/panda_avatar.assetbundle");
+        System.IO.File.Move(bundle, bundle + ".away");
+        try { Click("panda_avatar"); }
+        finally { System.IO.File.Move(bundle + ".away", bundle); }
+        Assert.Contains("Error occurs when load: ", log.ToString());
+        Assert.Null(GameObject.Find("Loading"));
+
         Player.Command("click panda_avatar");
         Assert.NotNull(GameObject.Find("Loading"));
         Player.RunFrames(3);
@@ -164,6 +172,8 @@ public class AvatarTests : SceneTest
         var b = pools.SpawnObject("grow", Vector3.zero, Quaternion.identity);
         Assert.NotSame(a, b);
         Assert.Equal("grow", b.GetComponent<PoolObject>().poolID);
+        var big = pools.SpawnNewObject("grow", Vector3.one * 2);
+        Assert.Equal(("(2.0, 2.0, 2.0)", "(1.0, 1.0, 1.0)"), (big.transform.localScale.ToString(), prefab.transform.localScale.ToString()));
 
         pools.DespawnObject(new GameObject("loose"));
         b.GetComponent<PoolObject>().poolID = "gone";

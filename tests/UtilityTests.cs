@@ -26,6 +26,8 @@ public class UtilityTests : SceneTest
     {
         BuildScene();
         Player.RunFrames(3);
+        LoadModelAsset.Instance.AddLoadText(Application.streamingAssetsPath + "/table/Missing.txt", text => Assert.Fail("no text"));
+        Player.RunFrames(2);
         AnimatorMotionConfigDictionary.ReadInfo();
         Player.RunFrames(2);
         Assert.Equal("Wave", AnimatorMotionConfigDictionary.GetParam(1).motionName);
@@ -113,7 +115,7 @@ public class UtilityTests : SceneTest
     public void ShotScreenWritesOnePictureOfTheScreen()
     {
         BuildScene();
-        string file = Path.Combine(Application.persistentDataPath, "123_thumb.jpg");
+        string file = Path.Combine(Application.persistentDataPath, "123_thumb.png");
         File.Delete(file);
 
         CameraManager.Instance.ShotScreen();
@@ -123,7 +125,7 @@ public class UtilityTests : SceneTest
         byte[] png = File.ReadAllBytes(file);
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
         Assert.Equal((1080, 1920), (png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19], png[20] << 24 | png[21] << 16 | png[22] << 8 | png[23]));
-        Assert.Single(log.ToString().Split('\n'), l => l.EndsWith("123_thumb.jpg"));
+        Assert.Single(log.ToString().Split('\n'), l => l.EndsWith("123_thumb.png"));
     }
 
     static void RunAt(float fps, float seconds)

@@ -50,10 +50,10 @@ namespace PeldaLin
             {
                 SpawnPool pool = _poolDictionary[poolID];
                 // Builds a fresh copy from the pool's prefab instead of taking a pooled instance.
-                // The scale is set on that prefab first, so the copy starts with it.
+                // The scale is set on that copy; the prefab keeps its own.
                 GameObject inOrignglePrefeb =  pool.getPrefab();
-                inOrignglePrefeb.transform.localScale = localScale;
                 spawnedObject = Instantiate(inOrignglePrefeb);
+                spawnedObject.transform.localScale = localScale;
             }
             else
             {
