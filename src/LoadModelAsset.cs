@@ -224,15 +224,14 @@ public class LoadModelAsset : SingletonWithMonBehaviour<LoadModelAsset>
 			{
 				callBackFuncsDic.Remove (path);
 			}
-			if (--txtLoadingCount == 0) this.txtLoading = false;
 		}
 
 		else
 		{
 			Debug.LogError (www.error);
 			callBackFuncsDic.Remove (path);
-			if (--txtLoadingCount == 0) this.txtLoading = false;
 		}
+		if (--txtLoadingCount == 0) this.txtLoading = false;
 		www.Dispose ();
 	}
 	string GetName (string path)
