@@ -16,17 +16,14 @@ public class AvatarOtherBlendShapeByMainBlend : MonoBehaviour
     [Tooltip("填写关联在主morph下的名称，要一一对应填写")]
     public string[] link_mainMorhNames;//link_mainMorhNames 主morph关联的名称
 
-    /// <summary>
-    /// Despite its name, this is the SkinnedMeshRenderer on this object that receives the weights.
-    /// </summary>
-    SkinnedMeshRenderer myMegaMorph;
+    SkinnedMeshRenderer mySkinBlendShape;
     int skinBlendShapeCount;
     /// <summary>
     /// 找到主morph物体
     /// </summary>
     void Start()
     {
-        myMegaMorph = GetComponent<SkinnedMeshRenderer>();
+        mySkinBlendShape = GetComponent<SkinnedMeshRenderer>();
 
         if (main_SkinBlendShape == null)
         {
@@ -59,7 +56,7 @@ public class AvatarOtherBlendShapeByMainBlend : MonoBehaviour
 
         // Cached once, so link_mainMorhNames needs at least this many entries for the Update loops
         // to stay in range.
-        skinBlendShapeCount = myMegaMorph.sharedMesh.blendShapeCount;
+        skinBlendShapeCount = mySkinBlendShape.sharedMesh.blendShapeCount;
     }
     /// <summary>
     /// 数值同步
@@ -72,7 +69,7 @@ public class AvatarOtherBlendShapeByMainBlend : MonoBehaviour
             {
                 // The named channel's Percent value is written directly as the weight of local
                 // shape i.
-                myMegaMorph.SetBlendShapeWeight(i, main_MegaMorph.GetChannel(link_mainMorhNames[i]).Percent);
+                mySkinBlendShape.SetBlendShapeWeight(i, main_MegaMorph.GetChannel(link_mainMorhNames[i]).Percent);
             }
         }
         else if (main_SkinBlendShape != null)
@@ -82,7 +79,7 @@ public class AvatarOtherBlendShapeByMainBlend : MonoBehaviour
                 // The index is looked up by name on every frame because local and main meshes may
                 // order their shapes differently.
                 int in_Index = GetIndexByBlendShape(main_SkinBlendShape, link_mainMorhNames[i]);
-                myMegaMorph.SetBlendShapeWeight(i, main_SkinBlendShape.GetBlendShapeWeight(in_Index));
+                mySkinBlendShape.SetBlendShapeWeight(i, main_SkinBlendShape.GetBlendShapeWeight(in_Index));
             }
         }
     }

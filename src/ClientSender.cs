@@ -49,7 +49,7 @@ public class ClientSender : MonoBehaviour
         }
     }
 
-    public static void sendyeBallData(string json)
+    public static void sendEyeBallData(string json)
     {
         try
         {

@@ -51,7 +51,7 @@ public class ClientStart : MonoBehaviour
     {
         if (isfindIp)
         {
-            NetworkConnectionError asd = Network.Connect(remoteIP, remotePort);
+            Network.Connect(remoteIP, remotePort);
             isfindIp = false;
             conncted = true;
 
@@ -84,8 +84,8 @@ public class ClientStart : MonoBehaviour
     {
         Debug.Log("ConnectedToServer");
         //如果直接Instantiate创建,不会执行Awake和Start重载函数.
-        GameObject aa = Network.Instantiate(PlayerObject, Random.insideUnitSphere * 5f, Quaternion.identity, 0) as GameObject;
-        nt = aa.GetComponent<NetworkView>();
+        GameObject player = Network.Instantiate(PlayerObject, Random.insideUnitSphere * 5f, Quaternion.identity, 0) as GameObject;
+        nt = player.GetComponent<NetworkView>();
     }
     void OnDisconnectedFromServer()
     {

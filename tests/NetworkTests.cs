@@ -117,7 +117,7 @@ public class NetworkTests : SceneTest
         ClientSender.sendEyeOpenData("{\"leftEyeState\":1,\"leftEyeProb\":0.9}");
         ClientSender.sendTongueData("{\"tongueState\":0}");
         ClientSender.sendTongueData("{\"tongueState\":1}");
-        for (int i = 0; i < 3; i++) ClientSender.sendyeBallData("{\"leftEyeBallDistanceX\":60,\"rightEyeBallDistanceX\":60}");
+        for (int i = 0; i < 3; i++) ClientSender.sendEyeBallData("{\"leftEyeBallDistanceX\":60,\"rightEyeBallDistanceX\":60}");
         Assert.True(RunUntil(() => { server.Send("show"); Thread.Sleep(100); return server.Output.Contains("TongueOut=100") && server.Output.Contains("eyeY=-100"); }, 10),
             "the tongue and the eyes reach the avatar on the server");
         Assert.Contains("===: 2.5 , -10 , -4", server.Errors);
