@@ -107,9 +107,9 @@ public class AvatarOtherMorphCtrl
             }
 
             // Only the two controls that carry animator parameters are driven in this mode.
-            modelFaceControl.DatatoModel(eyeballCtl_X_R, eyeBallX, 700);
+            modelFaceControl.DatatoModel(eyeballCtl_X_R, eyeBallX, MegaMorphTool.speed_SetEyeball);
 
-            modelFaceControl.DatatoModel(eyeballCtl_Y_DOWN, eyeBallY, 700);
+            modelFaceControl.DatatoModel(eyeballCtl_Y_DOWN, eyeBallY, MegaMorphTool.speed_SetEyeball);
 
         }
         else
@@ -121,13 +121,13 @@ public class AvatarOtherMorphCtrl
             float _u = cdb.eyeUp * characterCtl.modelFaceData.eyeBall;
             float _d = cdb.eyeDown * characterCtl.modelFaceData.eyeBall;
 
-            modelFaceControl.DatatoModel(eyeballCtl_X_L, _l, 700);
+            modelFaceControl.DatatoModel(eyeballCtl_X_L, _l, MegaMorphTool.speed_SetEyeball);
 
-            modelFaceControl.DatatoModel(eyeballCtl_X_R, _r, 700);
+            modelFaceControl.DatatoModel(eyeballCtl_X_R, _r, MegaMorphTool.speed_SetEyeball);
 
-            modelFaceControl.DatatoModel(eyeballCtl_Y_UP, _u, 700);
+            modelFaceControl.DatatoModel(eyeballCtl_Y_UP, _u, MegaMorphTool.speed_SetEyeball);
 
-            modelFaceControl.DatatoModel(eyeballCtl_Y_DOWN, _d, 700);
+            modelFaceControl.DatatoModel(eyeballCtl_Y_DOWN, _d, MegaMorphTool.speed_SetEyeball);
         }
     }
 

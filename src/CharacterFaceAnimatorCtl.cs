@@ -352,8 +352,8 @@ public class CharacterFaceAnimatorCtl : SingletonWithMonBehaviour<CharacterFaceA
     public void ControlFace(ControlDatasBean cdb)
     {
         //数据修正
-        modelFaceControl.DatatoModel(mouseOpenCtl, cdb.mouse_size * modelFaceData.mouseOpen,1200);
-        modelFaceControl.DatatoModel(mouseShapeTypeCtl, cdb.mouse_shape * modelFaceData.mouseShape,1200);
+        modelFaceControl.DatatoModel(mouseOpenCtl, cdb.mouse_size * modelFaceData.mouseOpen,MegaMorphTool.speed_SetMouse);
+        modelFaceControl.DatatoModel(mouseShapeTypeCtl, cdb.mouse_shape * modelFaceData.mouseShape,MegaMorphTool.speed_SetMouse);
 
 
         modelFaceControl.DatatoModel(mouseLipCtl_Up, cdb.mouseLip_Up * modelFaceData.mouseLip,950);
@@ -389,20 +389,20 @@ public class CharacterFaceAnimatorCtl : SingletonWithMonBehaviour<CharacterFaceA
 
         if (cdb.eyelip_L == 0)
         {
-            modelFaceControl.DatatoModel(eyelidCtl_L, cdb.eyelip_R, 800);//眨眼速度很快
+            modelFaceControl.DatatoModel(eyelidCtl_L, cdb.eyelip_R, MegaMorphTool.speed_SetEyelipOpen);//眨眼速度很快
         }
         else
         {
-            modelFaceControl.DatatoModel(eyelidCtl_L, cdb.eyelip_R, 1000);
+            modelFaceControl.DatatoModel(eyelidCtl_L, cdb.eyelip_R, MegaMorphTool.speed_SetEyelipClose);
         }
 
         if (cdb.eyelip_R == 0)
         {
-            modelFaceControl.DatatoModel(eyelidCtl_R, cdb.eyelip_L, 800);//眨眼速度很快
+            modelFaceControl.DatatoModel(eyelidCtl_R, cdb.eyelip_L, MegaMorphTool.speed_SetEyelipOpen);//眨眼速度很快
         }
         else
         {
-            modelFaceControl.DatatoModel(eyelidCtl_R, cdb.eyelip_L, 1000);
+            modelFaceControl.DatatoModel(eyelidCtl_R, cdb.eyelip_L, MegaMorphTool.speed_SetEyelipClose);
         }
 
         modelFaceControl.DatatoModel(eyelidCtl,cdb.eyelip,950);
@@ -419,9 +419,9 @@ public class CharacterFaceAnimatorCtl : SingletonWithMonBehaviour<CharacterFaceA
 
 
 
-        modelFaceControl.DatatoModel(yawCtl, cdb.yaw, 15);
-        modelFaceControl.DatatoModel(pitchCtl, cdb.pitch, 15);
-        modelFaceControl.DatatoModel(rollCtl, cdb.roll, 15);
+        modelFaceControl.DatatoModel(yawCtl, cdb.yaw, MegaMorphTool.speed_SetFloat);
+        modelFaceControl.DatatoModel(pitchCtl, cdb.pitch, MegaMorphTool.speed_SetFloat);
+        modelFaceControl.DatatoModel(rollCtl, cdb.roll, MegaMorphTool.speed_SetFloat);
       
     }
 
@@ -485,8 +485,8 @@ public class CharacterFaceAnimatorCtl : SingletonWithMonBehaviour<CharacterFaceA
             {
                 eyeBallY = 0;
             }
-            modelFaceControl.DatatoModel(eyeballCtl_X_R, eyeBallX,700);
-            modelFaceControl.DatatoModel(eyeballCtl_Y_DOWN, eyeBallY,700);
+            modelFaceControl.DatatoModel(eyeballCtl_X_R, eyeBallX, MegaMorphTool.speed_SetEyeball);
+            modelFaceControl.DatatoModel(eyeballCtl_Y_DOWN, eyeBallY, MegaMorphTool.speed_SetEyeball);
         }
         else
         {
@@ -497,10 +497,10 @@ public class CharacterFaceAnimatorCtl : SingletonWithMonBehaviour<CharacterFaceA
             float U = cdb.eyeUp * modelFaceData.eyeBall;
             float D = cdb.eyeDown * modelFaceData.eyeBall;
 
-            modelFaceControl.DatatoModel(eyeballCtl_X_L, L, 700);
-            modelFaceControl.DatatoModel(eyeballCtl_X_R, R, 700);
-            modelFaceControl.DatatoModel(eyeballCtl_Y_UP, U, 700);
-            modelFaceControl.DatatoModel(eyeballCtl_Y_DOWN, D, 700);
+            modelFaceControl.DatatoModel(eyeballCtl_X_L, L, MegaMorphTool.speed_SetEyeball);
+            modelFaceControl.DatatoModel(eyeballCtl_X_R, R, MegaMorphTool.speed_SetEyeball);
+            modelFaceControl.DatatoModel(eyeballCtl_Y_UP, U, MegaMorphTool.speed_SetEyeball);
+            modelFaceControl.DatatoModel(eyeballCtl_Y_DOWN, D, MegaMorphTool.speed_SetEyeball);
             #endregion
         }
 
