@@ -88,8 +88,7 @@ public class MegaMorphTool
             return -1;
         }
         var channels = _megaMorph.GetChannelNames();
-        int result = GetIndexByName(animName, channels);
-        return result;
+        return GetIndexByName(animName, channels);
     }
 
     /// <summary>

@@ -45,8 +45,7 @@ public class ControlMiddleware : SingletonWithMonBehaviour<ControlMiddleware> {
 	public static extern IntPtr getDataOut();
 
 	private void getArcsoftPoint(){
-		IntPtr ptr = IntPtr.Zero;
-		ptr = getDataOut ();
+		IntPtr ptr = getDataOut ();
 		if (ptr != IntPtr.Zero) {
 		} else {
 			Debug.LogError ("*************null arcsoft pointer******************");

@@ -78,8 +78,7 @@ public class FPS : MonoBehaviour {
 
         if (now - mLastFrameTime >= 1000)
         {
-            long currentFps = (long)(mFrameCount * 1.0f / ((now - mLastFrameTime) / 1000.0f));
-            mLastFps = currentFps;
+            mLastFps = (long)(mFrameCount * 1.0f / ((now - mLastFrameTime) / 1000.0f));
             mFrameCount = 0;
             mLastFrameTime = now;
         }

@@ -16,8 +16,7 @@ public class FileTools
     {
            DirectoryInfo directroy = new DirectoryInfo(
                 Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
-            string path1= directroy.Parent.FullName;
-        return path1;
+        return directroy.Parent.FullName;
     }
 
     public static string GetProgramPath()

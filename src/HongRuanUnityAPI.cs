@@ -11,8 +11,7 @@ using System.Runtime.InteropServices;
         private static extern int initFaceProcess();
         public static int _initFaceProcess()
         {
-            int pInit = initFaceProcess();
-			return pInit;
+            return initFaceProcess();
         }
 
         /// <summary>

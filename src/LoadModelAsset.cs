@@ -16,7 +16,7 @@ public class LoadModelAsset : SingletonWithMonBehaviour<LoadModelAsset>
 	void Awake(){
         // 创建并添加单件物体
 		GameObject pool = new GameObject();
-		poolManager = pool.gameObject.AddComponent<PoolManager>();
+		poolManager = pool.AddComponent<PoolManager>();
 		pool.name = "PoolManager";
 		// 加载角色的信息文件   人物信息列表
 		CharacterAssetInfoDictionary.ReadInfo ();
@@ -64,7 +64,6 @@ public class LoadModelAsset : SingletonWithMonBehaviour<LoadModelAsset>
 		// 每个游戏资产都可以存放到单独的池子里面
 		string poolID = string.Format("{0}_{1}",  assetName, avatarid);
 		
-		bool hasPool = true;
 		if(poolManager.HasPool(poolID))//已创建此类人物的池子
 		{
 			if(!spawnNew)
@@ -87,7 +86,6 @@ public class LoadModelAsset : SingletonWithMonBehaviour<LoadModelAsset>
 			}
 			loading.SetActive (true);
 			// 加载新资产
-			hasPool = false;
 			// 指定模型路径AB包
 			Debug.Log ("====model path:" + path);
 			WWW www = new WWW (path);
@@ -153,7 +151,7 @@ public class LoadModelAsset : SingletonWithMonBehaviour<LoadModelAsset>
 		// 人物自己数据初始化
 		CharacterAssetInfo cai = CharacterAssetInfoDictionary.GetParam (avatarid);
 
-		cfac.InitData (CharacterAssetInfoDictionary.GetParam (avatarid).abName);
+		cfac.InitData (cai.abName);
 		gb.transform.localEulerAngles = new Vector3 (0, 180, 0);
 		// 变形组件
 		AvatarControler av = gb.GetComponent<AvatarControler> ();
@@ -238,7 +236,6 @@ public class LoadModelAsset : SingletonWithMonBehaviour<LoadModelAsset>
 	{
 		string[] ways = path.Split (new char[] { '/' });
 		string way = ways [ways.Length - 1];
-		string name = way.Split (new char[] { '.' }) [0];
-		return name;
+		return way.Split (new char[] { '.' }) [0];
 	}
 }

@@ -208,9 +208,7 @@ public class ModelFaceMorphData
     /// </summary>
     private ControlType GetCtlType(float _type)
     {
-        int state = (int)_type;
-        ControlType type = (ControlType)state;
-        return type;
+        return (ControlType)(int)_type;
     }
 
 }

@@ -64,7 +64,7 @@ public class ModelMorphDataDictionary : Singleton<ModelMorphDataDictionary>
         int i=0;
         foreach (KeyValuePair<int, ModelMorphData> pair in Table)
         {
-            all[i] = (ModelMorphData)(pair.Value);
+            all[i] = pair.Value;
             i++;
         }
         return all;

@@ -50,7 +50,6 @@ public class ReadTable
 
     public static string AppendJson(string[] types, string[] names, string[] values)
     {
-        string json = string.Empty;
         StringBuilder stringBuilder = new StringBuilder();
         for (int i = 0; i < names.Length; i++)
         {
@@ -91,7 +90,6 @@ public class ReadTable
             }
         }
         stringBuilder.Append("}");
-        json = stringBuilder.ToString();
-        return json;
+        return stringBuilder.ToString();
     }
 }

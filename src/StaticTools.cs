@@ -30,23 +30,19 @@ public class staticTools : Singleton<staticTools> {
 
     public static Vector3 ScreenToWorld(Vector2 px) {
 
-        Vector3 v3 = Camera.main.ScreenToWorldPoint(new Vector3(px.x, px.y, 50));
-        return v3;
+        return Camera.main.ScreenToWorldPoint(new Vector3(px.x, px.y, 50));
     }
     public static Vector3 ScreenToWorld(Vector2 px,float deep)
     {
-        Vector3 v3 = Camera.main.ScreenToWorldPoint(new Vector3(px.x, px.y, deep));
-        return v3;
+        return Camera.main.ScreenToWorldPoint(new Vector3(px.x, px.y, deep));
     }
     public static Vector3 ScreenToWorld(Vector3 px)
     {
-        Vector3 v3 = Camera.main.ScreenToWorldPoint(new Vector3(px.x, px.y, 50));
-        return v3;
+        return Camera.main.ScreenToWorldPoint(new Vector3(px.x, px.y, 50));
     }
     //距离的计算，两向量长度
     public static float getDistance(Vector2[] positions, int i, int j)
     {
-        float pixelDis = Vector2.Distance(positions[i], positions[j])*100;
-        return pixelDis;
+        return Vector2.Distance(positions[i], positions[j])*100;
     }
 }

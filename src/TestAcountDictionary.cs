@@ -61,7 +61,7 @@ public class TestAcountDictionary : Singleton<TestAcountDictionary>
         int i=0;
         foreach (KeyValuePair<int, TestAcount> pair in Table)
         {
-            all[i] = (TestAcount)(pair.Value);
+            all[i] = pair.Value;
             i++;
         }
         return all;

@@ -9,7 +9,6 @@ public class TimeTools
     public static string ConvoteTime(int timeCount)
     {
         TimeSpan timeSpan = new TimeSpan(0, 0, (timeCount / 1000));
-        string timeString = (timeSpan.Hours.ToString().PadLeft(2, '0') + ":" + timeSpan.Minutes.ToString().PadLeft(2, '0') + ":" + timeSpan.Seconds.ToString().PadLeft(2, '0'));
-        return timeString;
+        return (timeSpan.Hours.ToString().PadLeft(2, '0') + ":" + timeSpan.Minutes.ToString().PadLeft(2, '0') + ":" + timeSpan.Seconds.ToString().PadLeft(2, '0'));
     }
 }

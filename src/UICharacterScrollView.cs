@@ -40,7 +40,7 @@ public class UICharacterScrollView : MonoBehaviour {
 	}
 
 	void SetCharacterUIView(Texture rawImage, CharacterAssetInfo cAinfo){
-		GameObject button = (GameObject)Instantiate(buttonCharacterPrefab, content);
+		GameObject button = Instantiate(buttonCharacterPrefab, content);
 		button.transform.localScale = Vector3.one;
 		UICharacterBtn btn = button.AddComponent<UICharacterBtn>();
 		btn.ID = cAinfo.ID;

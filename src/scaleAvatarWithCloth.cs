@@ -30,7 +30,7 @@ public class scaleAvatarWithCloth : MonoBehaviour {
                 if (newscale > 0)
                 {
                     this.transform.localScale = new Vector3(newscale, newscale, newscale);
-                    GameObject obj = Instantiate(this.gameObject);
+                    Instantiate(this.gameObject);
                     Destroy(this.gameObject);
                 }
             }

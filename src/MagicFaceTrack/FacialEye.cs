@@ -278,7 +278,6 @@ namespace MagicFaceTrack
             rightEyeLength_Y = rightEyeCenterUp.y - rightEyeCenterBottom.y;
             float bothEyeLength = leftEyeLength_Y + rightEyeLength_Y;
 
-            float normalValue_x = 0;
             float normalValue_y = 0;
 
             if(Mathf.Abs(yaw) > 60)

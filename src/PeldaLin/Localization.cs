@@ -188,8 +188,7 @@ namespace PeldaLin
             {
                 return defaultVal;
             }
-            string s = obj.ToString();
-            return s;
+            return obj.ToString();
         }
 
         /// <summary>

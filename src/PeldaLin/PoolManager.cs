@@ -51,8 +51,7 @@ namespace PeldaLin
                 SpawnPool pool = _poolDictionary[poolID];
                 // Builds a fresh copy from the pool's prefab instead of taking a pooled instance.
                 // The scale is set on that copy; the prefab keeps its own.
-                GameObject inOrignglePrefeb =  pool.getPrefab();
-                spawnedObject = Instantiate(inOrignglePrefeb);
+                spawnedObject = Instantiate(pool.getPrefab());
                 spawnedObject.transform.localScale = localScale;
             }
             else
@@ -87,7 +86,7 @@ namespace PeldaLin
 
         public bool HasPool(string poolID)
         {
-            return _poolDictionary.ContainsKey(poolID) ? true : false;
+            return _poolDictionary.ContainsKey(poolID);
         }
 
         public void CreatePool(string poolID, GameObject prefab, int poolSize, bool isfixedSize)
