@@ -16,7 +16,7 @@ public class UILoading : MonoBehaviour
 	{
 		image = GetComponent<RawImage> ();
 		_uiloadings = new Texture[17];
-		for (int i = 0; i < 17; i++)
+		for (int i = 0; i < _uiloadings.Length; i++)
 		{
 			_uiloadings [i] = (Texture)Resources.Load (path + i.ToString ("00"));
 		}
