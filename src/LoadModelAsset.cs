@@ -218,15 +218,14 @@ public class LoadModelAsset : SingletonWithMonBehaviour<LoadModelAsset>
 			{
 				callback (www.text);
 			}
-			if (callBackFuncsDic.ContainsKey (path))
-			{
-				callBackFuncsDic.Remove (path);
-			}
 		}
 
 		else
 		{
 			Debug.LogError (www.error);
+		}
+		if (callBackFuncsDic.ContainsKey (path))
+		{
 			callBackFuncsDic.Remove (path);
 		}
 		if (--txtLoadingCount == 0) this.txtLoading = false;
